@@ -187,7 +187,7 @@ namespace CompleteProject
 			{
 				Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
 				
-				GetComponent<PlayerMoney>().AddMoney(100000);
+				FindObjectOfType<PlayerMoney>().AddMoney(100000);
 				
 				if (AdsManager.Instance)
 				{
