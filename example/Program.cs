@@ -58,7 +58,7 @@ public static class Program
 			switch (w[0])
 			{
 				case "click":
-					Component target = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Component>()).First(c => c.GetType().Name == w[1]);
+					Component target = Engine.Live().First(c => c.GetType().Name == w[1]);
 					MethodInfo method = target.GetType().GetMethods().First(m => m.Name == w[2] && m.GetParameters().Length == w.Length - 3);
 					method.Invoke(target, method.GetParameters().Select((p, i) => Convert.ChangeType(w[3 + i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
 					break;

@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+			return Engine.Live().OfType<T>().FirstOrDefault();
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -104,11 +104,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return components.OfType<T>().FirstOrDefault();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return components.OfType<T>().ToArray();
 		}
 
 		public T AddComponent<T>() where T : Component, new()
@@ -272,7 +267,8 @@ namespace UnityEngine
 			Input.keysUp.Clear();
 		}
 
-		static List<Component> Live()
+		// the components of the active objects
+		public static List<Component> Live()
 		{
 			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
 		}
