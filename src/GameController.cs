@@ -117,7 +117,7 @@ public class GameController : MonoBehaviour
 					finalTrack++;
 				}
 			}
-			if (finalTrack == 3)
+			if (finalTrack == 3 && PlayerPrefs.GetInt("OpenSeason", 0) < 1)
 			{
 				PlayerPrefs.SetInt("OpenSeason", 1);
 			}
@@ -145,7 +145,7 @@ public class GameController : MonoBehaviour
 		DriftManager dm = FindObjectOfType<DriftManager>();
 		dm.ApplyDriftScore();
 		earnedMoney = (int)(dm.trackDriftScore * 0.5f);
-		earnedMoneyText.text = earnedMoney.ToString("###,###,###,###");
+		earnedMoneyText.text = earnedMoney.ToString("###,###,###,##0");
 		
 		money.AddMoney(earnedMoney);
 		if (AdsManager.Instance)

@@ -21,10 +21,12 @@ public class GarageGUIController : MonoBehaviour
 	
 	public Text moneyTxt;
 	private string prefacePrice = "price : ";
+	private Color moneyColor;
 	
 		void Awake()
 	{
 		btnShop.SetActive(true);
+		moneyColor = moneyTxt.color;
 	}
 	
 	public void CarLocked(bool locked)
@@ -70,10 +72,9 @@ public class GarageGUIController : MonoBehaviour
 	
 	IEnumerator ChangeColor(Color clr)
 	{
-		var tmpColor = moneyTxt.color;
 		moneyTxt.color = clr;
 		yield return new WaitForSeconds(1);
-		moneyTxt.color = tmpColor;
+		moneyTxt.color = moneyColor;
 	}
 
 	public void DisabledAll()

@@ -102,6 +102,7 @@ public class MouseOrbitImproved : MonoBehaviour
 						distance -= Vector2.Distance(touchZero.deltaPosition, touchOne.deltaPosition) * pinchSpeed / 10f;
 					}
 					
+					distance = Mathf.Clamp(distance, minDistance, maxDistance);
 					lastDist = curDist;
 					ManualRotate();
 				}

@@ -78,6 +78,12 @@ public class JobTests
 		return Find<PlayerMoney>().GetMoney();
 	}
 
+	static float CameraDistance()
+	{
+		Vector3 p = Find<Camera>().transform.position;
+		return (float)Math.Sqrt(p.x * p.x + p.y * p.y + p.z * p.z);
+	}
+
 	static string Drift()
 	{
 		Program.Load("game");
@@ -90,8 +96,11 @@ public class JobTests
 		Program.Load("logo");
 		Run("frames 60");
 		Assert.Equal("logo", Scene());
-		Assert.True(Find<Image>().color.a > 0.9f);
-		Run("frames 300");
+		Assert.InRange(Find<Image>().color.a, 0.5f, 0.9f);
+		Run("frames 240");
+		Assert.Equal("logo", Scene());
+		Assert.True(Find<Image>().color.a > 0.5f);
+		Run("frames 150");
 		Assert.Equal("menu", Scene());
 	}
 
@@ -224,8 +233,9 @@ public class JobTests
 		Run("touch 100 100 0 -10");
 		Assert.Equal(35f, camera.eulerAngles.x, 2);
 		Run("touch 0 0 -10 0 100 0 10 0");
-		Vector3 p = camera.position;
-		Assert.Equal(2.5f, (float)Math.Sqrt(p.x * p.x + p.y * p.y + p.z * p.z), 2);
+		Assert.Equal(1.5f, CameraDistance(), 2);
+		Run("touch 0 0 4 0 50 0 -4 0");
+		Assert.Equal(1.1f, CameraDistance(), 2);
 	}
 
 	[Fact]
@@ -236,6 +246,8 @@ public class JobTests
 		Assert.Equal(80f, Find<Camera>().transform.eulerAngles.x, 2);
 		Run("touch 100 100 0 100");
 		Assert.Equal(10f, Find<Camera>().transform.eulerAngles.x, 2);
+		Run("touch 0 0 -10 0 10 0 10 0", "touch 0 0 100 0 5 0 -100 0");
+		Assert.Equal(0.5f, CameraDistance(), 2);
 	}
 
 	[Fact]
@@ -256,7 +268,7 @@ public class JobTests
 		Drift();
 		int earned = (int)(Find<DriftManager>().trackDriftScore * 0.5f);
 		Assert.True(earned > 100);
-		Assert.Equal(earned.ToString("###,###,###,###"), Text("EarnedMoneyText"));
+		Assert.Equal(earned.ToString("###,###,###,##0"), Text("EarnedMoneyText"));
 		Assert.Equal(earned, PlayerPrefs.GetInt("money"));
 	}
 
@@ -324,6 +336,12 @@ public class JobTests
 		Run("click GameController Finish");
 		Assert.Equal(0, PlayerPrefs.GetInt("OpenSeason"));
 		PlayerPrefs.SetInt("CurTrack", 5);
+		Program.Load("game");
+		Run("click GameController Finish");
+		Assert.Equal(2, PlayerPrefs.GetInt("OpenSeason"));
+		PlayerPrefs.SetInt("CurTrack", 0);
+		PlayerPrefs.SetInt("FinTrack1", 1);
+		PlayerPrefs.SetInt("FinTrack2", 1);
 		Program.Load("game");
 		Run("click GameController Finish");
 		Assert.Equal(2, PlayerPrefs.GetInt("OpenSeason"));
