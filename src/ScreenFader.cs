@@ -7,8 +7,8 @@ public class ScreenFader : MonoBehaviour
 	public float showLogoDelay = 5f;
 	
 	private Image image;
-	private Color32 colorWhite = new Color32(255,255,255,0);
-	private Color32 colorBlack = new Color32(255,255,255,240);
+	private Color32 colorHidden = new Color32(255,255,255,0);
+	private Color32 colorShown = new Color32(255,255,255,240);
 	private bool up = true;
 	
 	public string nextLevelName;
@@ -16,7 +16,7 @@ public class ScreenFader : MonoBehaviour
 	void Awake()
 	{
 		image = GetComponent<Image>();
-		image.color = colorWhite;
+		image.color = colorHidden;
 		Invoke("ShowLogo", showLogoDelay);
 	}
 	
@@ -29,11 +29,11 @@ public class ScreenFader : MonoBehaviour
 	{
 		if (up)
 		{
-			image.color = Color32.Lerp(image.color, colorBlack, fadeSpeed * Time.deltaTime);
+			image.color = Color32.Lerp(image.color, colorShown, fadeSpeed * Time.deltaTime);
 		}
 		else
 		{
-			image.color = Color32.Lerp(image.color, colorWhite, fadeSpeed * Time.deltaTime);
+			image.color = Color32.Lerp(image.color, colorHidden, fadeSpeed * Time.deltaTime);
 			if (image.color.a <= 0.01f && nextLevelName != null && !nextLevelName.Equals(string.Empty))
 			{
 				Application.LoadLevel(nextLevelName);
