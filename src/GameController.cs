@@ -106,7 +106,7 @@ public class GameController : MonoBehaviour
 		PlayerPrefs.SetInt("FinTrack" + curTrack, 1);
 
 		//show open season
-		int finalTrack = 0;
+		int finishedTracks = 0;
 		if (0 <= curTrack && curTrack < 3)
 		{
 			for (int i = 0; i < 3; i++)
@@ -114,10 +114,10 @@ public class GameController : MonoBehaviour
 				int trackFinish = PlayerPrefs.GetInt("FinTrack" + i, 0);
 				if (trackFinish == 1)
 				{
-					finalTrack++;
+					finishedTracks++;
 				}
 			}
-			if (finalTrack == 3 && PlayerPrefs.GetInt("OpenSeason", 0) < 1)
+			if (finishedTracks == 3 && PlayerPrefs.GetInt("OpenSeason", 0) < 1)
 			{
 				PlayerPrefs.SetInt("OpenSeason", 1);
 			}
@@ -129,10 +129,10 @@ public class GameController : MonoBehaviour
 				int trackFinish = PlayerPrefs.GetInt("FinTrack" + i, 0);
 				if (trackFinish == 1)
 				{
-					finalTrack++;
+					finishedTracks++;
 				}
 			}
-			if (finalTrack == 3)
+			if (finishedTracks == 3)
 			{
 				PlayerPrefs.SetInt("OpenSeason", 2);
 			}
