@@ -43,7 +43,7 @@ public class PlayerMoney : MonoBehaviour
 		}
 		else if (garageGuiCtrl)
 		{
-			garageGuiCtrl.ShowMoney( (preface + string.Empty + money));
+			garageGuiCtrl.ShowMoney(preface + money);
 		}
 	}
 	
@@ -58,7 +58,7 @@ public class PlayerMoney : MonoBehaviour
 		SaveMoney();
 		if (garageGuiCtrl)
 		{
-			garageGuiCtrl.ShowMoney( (preface + string.Empty + money), new Color(1f, 0f, 0, 0.5f) );
+			garageGuiCtrl.ShowMoney(preface + money, new Color(1f, 0f, 0, 0.5f) );
 		}
 	}
 	
